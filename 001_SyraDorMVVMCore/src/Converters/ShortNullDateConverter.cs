@@ -1,0 +1,24 @@
+using System;
+using System.Globalization;
+using MvvmCross.Base;
+using MvvmCross.Converters;
+using MvvmCross.Localization;
+using MvvmCross.Plugin;
+
+namespace SyraDor.MVVM.Core.Converters
+{
+    public class ShortNullDateConverter
+    : MvxValueConverter<DateTime?, string>
+    {
+        protected override string Convert(DateTime? value, Type targetType, object parameter, CultureInfo culture)
+        {
+            var defaultReturn = "-";
+            if (parameter is string && !string.IsNullOrEmpty(defaultReturn))
+            {
+                defaultReturn = parameter.ToString();
+            }
+
+            return (value.HasValue) ? value.Value.ToString("dd/MM/yyyy") : defaultReturn;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace SyraDor.MVVM.Core.ViewModels
+{
+    public interface ILoginModel
+    {
+        string Password { get; set; }
+        string UserName { get; set; }
+    }
+}

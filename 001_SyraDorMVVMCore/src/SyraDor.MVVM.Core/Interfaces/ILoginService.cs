@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace SyraDor.MVVM.Core.ViewModels
+{
+    public interface ILoginService<T>
+    {
+        Task<T> Authenticate(T user);
+    }
+}

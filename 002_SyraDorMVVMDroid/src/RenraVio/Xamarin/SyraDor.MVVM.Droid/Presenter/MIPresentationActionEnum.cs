@@ -1,0 +1,8 @@
+namespace SyraDor.MVVM.Droid.Presenter
+{
+    public enum MIPresentationActionEnum
+    {
+        ClearStack,
+        ClearTop,
+    }
+}

@@ -1,0 +1,11 @@
+namespace LanraTec.Core.Configurations.Enumerations
+{
+    public enum KeyStoreEnum
+    {
+        Device,
+        Trabalhador,
+        Steps,
+        Notification,
+        Achievements
+    }
+}

@@ -1,0 +1,11 @@
+using SyraDor.MVVM.Core.ViewModels;
+
+namespace LanraTec.Core.ViewModels
+{
+    public class SettingsContainerViewModel : BaseViewModel
+    {
+        public SettingsContainerViewModel()
+        {
+        }
+    }
+}
