@@ -1,9 +1,6 @@
 using System;
 using System.Globalization;
-using MvvmCross.Base;
 using MvvmCross.Converters;
-using MvvmCross.Localization;
-using MvvmCross.Plugin;
 
 namespace SyraDor.MVVM.Core.Converters
 {

@@ -17,6 +17,7 @@ namespace SyraDor.MVVM.Core.ViewModels
         {
             _LoginService = Service;
             _LoginValidator = Validator;
+            LoginCommand = new MvxAsyncCommand(LoginCommandExecute);
         }
 
         protected Action AuthorizedAction;
@@ -76,6 +77,7 @@ namespace SyraDor.MVVM.Core.ViewModels
         {
             _LoginService = Service;
             _LoginValidator = Validator;
+            LoginCommand = new MvxAsyncCommand(LoginCommandExecute);
         }
 
         protected Action<TParameter> AuthorizedAction;
@@ -142,6 +144,7 @@ namespace SyraDor.MVVM.Core.ViewModels
         {
             _LoginService = Service;
             _LoginValidator = Validator;
+            LoginCommand = new MvxAsyncCommand(LoginCommandExecute);
         }
 
         protected Func<TParameter, TResult> AuthorizedAction;

@@ -222,10 +222,10 @@ namespace SyraDor.MVVM.Core.Models.DinamicClasses
                 _hue = (!_hue.HasValue) ? 0 : _hue;
             else
             {
-                if ((float)Red > Math.Max(Blue, Green))
+                if ((float)Red >= Math.Max(Blue, Green))
                     h = (((float)Green - (float)Blue) / ((float)Red - Math.Min(Blue, Green)));
                 else
-                    if ((float)Green > Math.Max(Red, Blue))
+                    if ((float)Green >= Math.Max(Red, Blue))
                     h = (float)(2d + (((float)Blue - (float)Red) / ((float)Green - Math.Min(Blue, Red))));
                 else
                     h = (float)(4d + (((float)Red - (float)Green) / ((float)Blue - Math.Min(Green, Red))));
