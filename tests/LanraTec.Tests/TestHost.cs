@@ -7,6 +7,7 @@ using Acr.UserDialogs;
 using MvvmCross;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
+using SyraDor.MVVM.Core.Platforms;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -14,7 +15,7 @@ using Xunit;
 namespace LanraTec.Tests
 {
     /// <summary>The views' and the dialogs' part for the tests: records what is shown and alerted, answers what is asked.</summary>
-    public class TestHost : IMvxViewPresenter, IUserDialogs
+    public class TestHost : IMvxViewPresenter, IUserDialogs, IDevicePlatform
     {
         public List<IMvxViewModel> Shown { get; } = new List<IMvxViewModel>();
         public List<string> Alerts { get; } = new List<string>();
@@ -67,5 +68,12 @@ namespace LanraTec.Tests
         public void ShowLoading(string title = null) { }
 
         public void HideLoading() { }
+
+        public List<string> Opened { get; } = new List<string>();
+        public string GetVersion() => "1.0";
+        public void OpenWhatsApp(string phoneNumber, string message = null) => Opened.Add(phoneNumber);
+        public void OpenFile(string path) => Opened.Add(path);
+        public void ShowEULA(string title, string message, string EulaVersion) => Opened.Add(title);
+        public void OpenURL(string url) => Opened.Add(url);
     }
 }

@@ -6,7 +6,6 @@ using LanraTec.Core.Configurations.Enumerations;
 using LanraTec.Core.Helpers;
 using LanraTec.Core.Interfaces.Services;
 using LanraTec.Core.Models;
-using LanraTec.Core.Services.HttpHelper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -235,11 +234,16 @@ namespace LanraTec.Core.Configurations
             if (IsManual)
             {
                 var newSteps = Steps.Steps;
+                DataRecord.Add(new GCCPulseStep { steps = steps - (int)newSteps, date = date, DateColected = DateTime.Now, identifier = Device?.Identifier });
+                DataRecord = DataRecord;
+                LastManualInput = date;
             }
             else
             {
                 var newSteps = Steps.Steps;
-
+                DataRecord.Add(new GCCPulseStep { steps = steps - (int)newSteps, date = date, DateColected = DateTime.Now, identifier = Device?.Identifier });
+                DataRecord = DataRecord;
+                LastInput = date;
             }
         }
 
@@ -258,11 +262,11 @@ namespace LanraTec.Core.Configurations
             {
                 if (IsManualInput)
                 {
-                    LastManualFragmentSent = data2send.OrderByDescending(c => c.date).FirstOrDefault().date;
+                    LastManualFragmentSent = data2send.OrderByDescending(c => c.date).FirstOrDefault()?.date ?? LastManualFragmentSent;
                 }
                 else
                 {
-                    LastFragmentSent = data2send.OrderByDescending(c => c.date).FirstOrDefault().date;
+                    LastFragmentSent = data2send.OrderByDescending(c => c.date).FirstOrDefault()?.date ?? LastFragmentSent;
                 }
             }
 

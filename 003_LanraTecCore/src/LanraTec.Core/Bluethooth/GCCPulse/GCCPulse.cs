@@ -55,12 +55,12 @@ namespace LanraTec.Core.Bluethooth.GCCPulse
 
         private void OnScanTimeOutElapsed(object? obj, EventArgs args)
         {
+            adapter.ScanTimeoutElapsed -= OnScanTimeOutElapsed;
             if (device == null)
             {
                 ScanFordevices();
                 return;
             }
-            adapter.ScanTimeoutElapsed -= OnScanTimeOutElapsed;
         }
         private void OnScanTimeOutTryConnectElapsed(object? obj, EventArgs args)
         {
@@ -123,6 +123,7 @@ namespace LanraTec.Core.Bluethooth.GCCPulse
             {
                 await adapter.StopScanningForDevicesAsync();
                 adapter.ScanTimeoutElapsed -= OnScanTimeOutTryConnectElapsed;
+                adapter.ScanTimeoutElapsed -= OnScanTimeOutElapsed;
             }
         }
 
@@ -370,7 +371,7 @@ namespace LanraTec.Core.Bluethooth.GCCPulse
                 else
                 {
                     waitingForData = false;
-                    return (T)Activator.CreateInstance(typeof(T), "Erro ao Enviar Comando!");
+                    return (T)Activator.CreateInstance(typeof(T), "Erro ao Enviar Comando!", null);
                 }
             }
             catch (Exception ex)
@@ -509,13 +510,13 @@ namespace LanraTec.Core.Bluethooth.GCCPulse
                 else
                 {
                     await PrepareNextAction();
-                    return (T)Activator.CreateInstance(typeof(T), "Erro ao tentar Conectar ao dispositivo!");
+                    return (T)Activator.CreateInstance(typeof(T), "Erro ao tentar Conectar ao dispositivo!", null);
                 }
             }
             else
             {
                 await PrepareNextAction();
-                return (T)Activator.CreateInstance(typeof(T), "Dispositivo não encontrado!");
+                return (T)Activator.CreateInstance(typeof(T), "Dispositivo não encontrado!", null);
             }
 
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 
-using Flurl;
 using Flurl.Http;
 using Flurl.Http.Configuration;
 
@@ -14,7 +13,7 @@ namespace LanraTec.Core.Services
 {
     public class BaseService
 	{
-		protected const string BASE_URL = "http://203.0.113.10:32070/biometria/v1/api";
+		protected static string BASE_URL => Environment.GetEnvironmentVariable("LANRATEC_API_URL") ?? "http://203.0.113.10:32070/biometria/v1/api";
 
 		public BaseService()
 		{

@@ -1,6 +1,8 @@
 using System.Net;
 using System.Threading.Tasks;
 
+using Flurl.Http;
+
 using LanraTec.Core.Interfaces.Services;
 using LanraTec.Core.Models;
 

@@ -7,11 +7,11 @@ using MvvmCross.Commands;
 using MvvmCross.Logging;
 using MvvmCross.ViewModels;
 using Plugin.BLE;
+using Plugin.BLE.Abstractions;
 using Plugin.BLE.Abstractions.Contracts;
 using Plugin.BLE.Abstractions.EventArgs;
 using LanraTec.Core.Bluethooth.GCCPulse.Interfaces;
 using LanraTec.Core.Configurations;
-using LanraTec.Core.Interfaces.Platforms;
 
 namespace LanraTec.Core.ViewModels
 {

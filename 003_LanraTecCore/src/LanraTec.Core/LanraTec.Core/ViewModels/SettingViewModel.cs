@@ -8,7 +8,6 @@ using SyraDor.MVVM.Core.ViewModels;
 using MvvmCross.Commands;
 
 using LanraTec.Core.Configurations;
-using LanraTec.Core.Interfaces.Platforms;
 using LanraTec.Core.Interfaces.Services;
 using LanraTec.Core.Models;
 

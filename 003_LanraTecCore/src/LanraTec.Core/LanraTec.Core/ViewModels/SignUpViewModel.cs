@@ -10,7 +10,6 @@ using MvvmCross.Commands;
 using MvvmCross.Logging;
 
 using LanraTec.Core.Configurations;
-using LanraTec.Core.Extensions;
 using LanraTec.Core.Interfaces.Services;
 using LanraTec.Core.Models;
 using LanraTec.Core.Validators;

@@ -35,7 +35,7 @@ namespace LanraTec.Core.Services
 
         #region API
 
-        private const string BASE_URL = "https://www.events.example/inovacao2019";
+        private static string BASE_URL => Environment.GetEnvironmentVariable("LANRATEC_EVENTS_URL") ?? "https://www.events.example/inovacao2019";
         public async Task<UserEventModel> GetByCpf(string cpf)
         {
             try

@@ -1,0 +1,9 @@
+namespace LanraTec.ConsoleHost
+{
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+        }
+    }
+}
