@@ -47,6 +47,10 @@ namespace SyraDor.MVVM.Droid.Presenter
                             resultIntent.SetFlags(ActivityFlags.ClearTop);
 
                             break;
+                        case MIPresentationActionEnum.Replace:
+                            resultIntent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask);
+
+                            break;
                     }
                 }
             }
@@ -60,7 +64,7 @@ namespace SyraDor.MVVM.Droid.Presenter
     public class MIPresentationAttribute : Attribute
     {
         public MIPresentationActionEnum Action { get; set; }
-        public MIPresentationAttribute(MIPresentationActionEnum action)
+        public MIPresentationAttribute(MIPresentationActionEnum action = MIPresentationActionEnum.ClearStack)
         {
             Action = action;
         }

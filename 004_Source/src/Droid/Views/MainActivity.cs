@@ -26,7 +26,6 @@ using Naxam.CirclerProgress.Controls;
 using Android.Graphics.Drawables;
 using Android.Content;
 using System.Threading.Tasks;
-using LanraTec.Core.Exceptions;
 using Acr.UserDialogs;
 using MvvmCross;
 using AndroidGraphicsColor = Android.Graphics.Color;

@@ -15,6 +15,15 @@ namespace SyraDor.MVVM.Droid.Activities
         protected abstract int LayoutResId { get; }
         private Action Updatelayout;
 
+        protected override void OnCreate(Bundle bundle)
+        {
+            base.OnCreate(bundle);
+            SetContentView(LayoutResId);
+
+            Updatelayout = () => DinamicColorSet.SetColorRecursivelly((ViewGroup)FindViewById(Android.Resource.Id.Content).RootView);
+            DynamicColorConfiguration.UpdateLayout += Updatelayout;
+        }
+
         public override void SetContentView(int layoutResId)
         {
             base.SetContentView(layoutResId);

@@ -4,5 +4,6 @@ namespace SyraDor.MVVM.Droid.Presenter
     {
         ClearStack,
         ClearTop,
+        Replace,
     }
 }
