@@ -10,10 +10,7 @@ namespace Acr.UserDialogs
     public enum InputType
     {
         Default,
-        Number,
-        Email,
-        Password,
-        Phone
+        Number
     }
 
     public class PromptResult

@@ -19,7 +19,7 @@ namespace Akavache
 
     public interface IBlobCache
     {
-        IObservable<Unit> InsertObject<T>(string key, T value, DateTimeOffset? absoluteExpiration = null);
+        IObservable<Unit> InsertObject<T>(string key, T value);
         IObservable<T> GetObject<T>(string key);
     }
 
@@ -47,7 +47,7 @@ namespace Akavache
                 : BlobCache.ForcedDateTimeKind == DateTimeKind.Local ? DateTimeZoneHandling.Local : DateTimeZoneHandling.RoundtripKind
         };
 
-        public IObservable<Unit> InsertObject<T>(string key, T value, DateTimeOffset? absoluteExpiration = null)
+        public IObservable<Unit> InsertObject<T>(string key, T value)
         {
             _store.Set(key, JsonConvert.SerializeObject(value, Settings));
             return Observable.Return(Unit.Default);

@@ -1,5 +1,5 @@
 // Stand-in for MvvmCross's IoC (Mvx.IoCProvider) and its type registration helpers: singletons, lazy
-// singletons, types and constructor injection. Only the members that the project calls.
+// singletons and constructor injection. Only the members that the project calls.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -27,10 +27,6 @@ namespace MvvmCross.IoC
         object Resolve(Type type);
         T GetSingleton<T>() where T : class;
         void RegisterSingleton<TInterface>(TInterface instance) where TInterface : class;
-        void RegisterSingleton<TInterface>(Func<TInterface> constructor) where TInterface : class;
-        void RegisterType<TFrom, TTo>() where TFrom : class where TTo : class, TFrom;
-        void RegisterType<TInterface>(Func<TInterface> constructor) where TInterface : class;
-        void LazyConstructAndRegisterSingleton<TInterface, TType>() where TInterface : class where TType : class, TInterface;
         void LazyConstructAndRegisterSingleton(Type interfaceType, Type type);
         T IoCConstruct<T>() where T : class;
         object IoCConstruct(Type type);
@@ -39,7 +35,6 @@ namespace MvvmCross.IoC
     public class MvxIoCProvider : IMvxIoCProvider
     {
         private readonly ConcurrentDictionary<Type, Func<object>> _factories = new ConcurrentDictionary<Type, Func<object>>();
-        private readonly ConcurrentDictionary<Type, bool> _singletons = new ConcurrentDictionary<Type, bool>();
 
         public MvxIoCProvider()
         {
@@ -58,30 +53,13 @@ namespace MvvmCross.IoC
             throw new InvalidOperationException($"Failed to resolve type {type.FullName}");
         }
 
-        public T GetSingleton<T>() where T : class
-        {
-            if (!_singletons.ContainsKey(typeof(T)))
-                throw new InvalidOperationException($"No singleton registered for {typeof(T).FullName}");
-            return Resolve<T>();
-        }
+        public T GetSingleton<T>() where T : class => Resolve<T>();
 
         public void RegisterSingleton<TInterface>(TInterface instance) where TInterface : class
-            => Register(typeof(TInterface), () => instance, true);
-
-        public void RegisterSingleton<TInterface>(Func<TInterface> constructor) where TInterface : class
-            => Register(typeof(TInterface), Lazy(() => constructor()), true);
-
-        public void RegisterType<TFrom, TTo>() where TFrom : class where TTo : class, TFrom
-            => Register(typeof(TFrom), () => IoCConstruct(typeof(TTo)), false);
-
-        public void RegisterType<TInterface>(Func<TInterface> constructor) where TInterface : class
-            => Register(typeof(TInterface), () => constructor(), false);
-
-        public void LazyConstructAndRegisterSingleton<TInterface, TType>() where TInterface : class where TType : class, TInterface
-            => LazyConstructAndRegisterSingleton(typeof(TInterface), typeof(TType));
+            => _factories[typeof(TInterface)] = () => instance;
 
         public void LazyConstructAndRegisterSingleton(Type interfaceType, Type type)
-            => Register(interfaceType, Lazy(() => IoCConstruct(type)), true);
+            => _factories[interfaceType] = Lazy(() => IoCConstruct(type));
 
         public T IoCConstruct<T>() where T : class => (T)IoCConstruct(typeof(T));
 
@@ -93,14 +71,6 @@ namespace MvvmCross.IoC
             var arguments = constructor.GetParameters()
                 .Select(p => CanResolve(p.ParameterType) ? Resolve(p.ParameterType) : p.DefaultValue).ToArray();
             return constructor.Invoke(arguments);
-        }
-
-        private void Register(Type type, Func<object> factory, bool singleton)
-        {
-            _factories[type] = factory;
-            _singletons[type] = singleton;
-            if (!singleton)
-                _singletons.TryRemove(type, out _);
         }
 
         private static Func<object> Lazy(Func<object> create)
