@@ -6,6 +6,7 @@ using Android.App;
 using Android.OS;
 using MvvmCross;
 using MvvmCross.Droid.Support.V7.AppCompat;
+using MvvmCross.Droid.Support.V7.RecyclerView;
 using MvvmCross.Platforms.Android;
 using MvvmCross.Platforms.Android.Presenters;
 using SyraDor.MVVM.Core.Converters;
@@ -22,7 +23,7 @@ namespace LanraTec.Event.Droid
 {
     public class Setup : MvxAppCompatSetup<App>
     {
-        protected override IEnumerable<Assembly> AndroidViewAssemblies => base.AndroidViewAssemblies.Append(typeof(BaseActivity<>).Assembly);
+        protected override IEnumerable<Assembly> AndroidViewAssemblies => base.AndroidViewAssemblies.Append(typeof(BaseActivity<>).Assembly).Append(typeof(MvxRecyclerView).Assembly);
 
         protected override IEnumerable<Assembly> ValueConverterAssemblies => base.ValueConverterAssemblies.Append(typeof(CpfConverter).Assembly).Append(typeof(App).Assembly);
 

@@ -22,7 +22,6 @@ using PL.Bclogic.Pulsator4droid.Library;
 using LanraTec.Core.Configurations;
 using LanraTec.Core.ViewModels;
 using LanraTec.Event.Droid.Services.Alarms;
-using Naxam.CirclerProgress.Controls;
 using Android.Graphics.Drawables;
 using Android.Content;
 using System.Threading.Tasks;

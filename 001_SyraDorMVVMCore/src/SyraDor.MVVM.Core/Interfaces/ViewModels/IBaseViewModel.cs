@@ -1,8 +1,9 @@
 using MvvmCross.Commands;
+using MvvmCross.ViewModels;
 
 namespace SyraDor.MVVM.Core.ViewModels
 {
-    public interface IBaseViewModel
+    public interface IBaseViewModel : IMvxViewModel
     {
         IMvxAsyncCommand CloseCommand { get; }
     }

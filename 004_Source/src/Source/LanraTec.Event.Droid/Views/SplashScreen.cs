@@ -1,5 +1,6 @@
 using Android.App;
 using Android.Content;
+using Android.Content.PM;
 using Android.OS;
 using Microsoft.AppCenter.Push;
 using MvvmCross.Droid.Support.V7.AppCompat;
