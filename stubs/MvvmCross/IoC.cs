@@ -28,7 +28,6 @@ namespace MvvmCross.IoC
         T GetSingleton<T>() where T : class;
         void RegisterSingleton<TInterface>(TInterface instance) where TInterface : class;
         void LazyConstructAndRegisterSingleton(Type interfaceType, Type type);
-        T IoCConstruct<T>() where T : class;
         object IoCConstruct(Type type);
     }
 
@@ -38,7 +37,7 @@ namespace MvvmCross.IoC
 
         public MvxIoCProvider()
         {
-            RegisterSingleton<IMvxLog>(new ConsoleMvxLog());
+            RegisterSingleton<IMvxLog>(new MvxLog());
             RegisterSingleton<IMvxNavigationService>(new MvxNavigationService());
         }
 
@@ -60,8 +59,6 @@ namespace MvvmCross.IoC
 
         public void LazyConstructAndRegisterSingleton(Type interfaceType, Type type)
             => _factories[interfaceType] = Lazy(() => IoCConstruct(type));
-
-        public T IoCConstruct<T>() where T : class => (T)IoCConstruct(typeof(T));
 
         public object IoCConstruct(Type type)
         {

@@ -84,14 +84,11 @@ namespace MvvmCross.ViewModels
 
     public class MvxNotifyTask
     {
-        public Task Task { get; }
-
-        private MvxNotifyTask(Task task)
+        public static MvxNotifyTask Create(Func<Task> asyncAction)
         {
-            Task = task;
+            asyncAction();
+            return new MvxNotifyTask();
         }
-
-        public static MvxNotifyTask Create(Func<Task> asyncAction) => new MvxNotifyTask(asyncAction());
     }
 
     public interface IMvxAppStart

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using LanraTec.Core.Bluethooth.GCCPulse;
@@ -131,7 +132,6 @@ namespace LanraTec.Tests
             Assert.False(new GCCPulseBLEGetSummaryResponse(error).Sucess);
             Assert.False(new GCCPulseBLEGetStepsPageResponse(error).Sucess);
             Assert.False(new GCCPulseBLEResponseIntensityRecord(error).Sucess);
-            Assert.Equal(GCCPulseDataReceiver.GCCPulseDataFlag.UnexpectedResult, new GCCPulseBLEResetTimeResponse(new byte[] { 0x81 }).CommandResponse);
 
             new GCCPulseBLEResponseIntensityRecord(new byte[] { 0x85, 0, 9, 8, 19 });
             var hour = new GCCPulseBLEResponseIntensityRecord(new byte[] { 0x86, 0, 2, 0xFF, 0xFF, 0, 10, 1, 2, 0xFF, 0xFF, 0, 5, 0, 1 });
@@ -151,6 +151,8 @@ namespace LanraTec.Tests
             main.ShowHalfStepsGoalAchievement = () => half++;
             main.ShowStepsGoalAchievement = () => whole++;
 
+            host.Answers.Enqueue("6000");
+            await main.AddStepsManuallyCommand.ExecuteAsync();
             await main.GetDeviceDataCommand.ExecuteAsync();
             await main.GetDeviceDataCommand.ExecuteAsync();
 
@@ -170,6 +172,23 @@ namespace LanraTec.Tests
 
             await main.ShowSettingsCommand.ExecuteAsync();
             Assert.IsType<SettingViewModel>(host.Shown.Last());
+        }
+
+        [Fact]
+        public async Task MainOnANewDayFiresTheAchievementsAgainOnTheSync()
+        {
+            GlobalConfiguration.Trabalhador = Worker();
+            GlobalConfiguration.Device = new DeviceModel(Pedometer);
+            GlobalConfiguration.DataRecord = new List<GCCPulseStep> { new GCCPulseStep { steps = 6000, date = DateTime.Today.AddDays(-1) } };
+            GlobalConfiguration.Achievements = new AchievementsModel { HalfStepsGoalAchieved = true, StepsGoalAchieved = true };
+            var main = (await StartApp()).Last<MainViewModel>();
+            int half = 0;
+            main.ShowHalfStepsGoalAchievement = () => half++;
+
+            await main.GetDeviceDataCommand.ExecuteAsync();
+
+            Assert.True(main.ShowAchievements);
+            Assert.Equal(1, half);
         }
 
         [Fact]

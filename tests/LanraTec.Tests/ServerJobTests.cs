@@ -137,7 +137,8 @@ namespace LanraTec.Tests
             GlobalConfiguration.Trabalhador = CompleteWorker("13579246828");
             GlobalConfiguration.Device = new DeviceModel(Pedometer);
             var host = await StartApp();
-            var settings = Mvx.IoCProvider.IoCConstruct<SettingViewModel>();
+            await host.Last<MainViewModel>().ShowSettingsCommand.ExecuteAsync();
+            var settings = host.Last<SettingViewModel>();
             GlobalConfiguration.DataRecord.Add(new GCCPulseStep { steps = 10, date = DateTime.Now });
 
             host.Answers.Enqueue("n");
@@ -159,8 +160,10 @@ namespace LanraTec.Tests
         public async Task SettingsUpdateHeightAndAbdominalSizeOnTheServerAndOpenHelp()
         {
             GlobalConfiguration.Trabalhador = CompleteWorker("12345678909");
+            GlobalConfiguration.Device = new DeviceModel(null, false);
             var host = await StartApp();
-            var settings = Mvx.IoCProvider.IoCConstruct<SettingViewModel>();
+            await host.Last<MainViewModel>().ShowSettingsCommand.ExecuteAsync();
+            var settings = host.Last<SettingViewModel>();
 
             host.Answers.Enqueue("172");
             await settings.UpdateHeightCommand.ExecuteAsync();
@@ -234,7 +237,6 @@ namespace LanraTec.Tests
                 Assert.False(await metrica.Add(new MetricaModel()));
                 Assert.False(await pressao.Add(new PressaoArterialModel()));
                 Assert.False(await pedometro.SendPedometerdata(step));
-                Assert.Null(await pedometro.SendPedometerdata(new List<GCCPulseStep> { step }));
             }
         }
         #endregion

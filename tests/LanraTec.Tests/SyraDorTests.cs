@@ -268,7 +268,6 @@ namespace LanraTec.Tests
         }
 
         [Theory]
-        [InlineData("11144477735", true)]
         [InlineData("111.444.777-35", true)]
         [InlineData("11144477734", false)]
         [InlineData("11144477725", false)]

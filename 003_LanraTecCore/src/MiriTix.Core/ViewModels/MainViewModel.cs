@@ -82,6 +82,7 @@ namespace LanraTec.Core.ViewModels
 
             var cpf = GlobalConfiguration.Trabalhador.Cpf;
             GlobalConfiguration.DataRecord = await GetStoredValue("DataRecord_" + cpf, new List<GCCPulseStep>());
+            _ = GlobalConfiguration.Achievements;
             GlobalConfiguration.LastFragmentSent = ParseStoredDate(await GetStoredValue<string>("LastFragmentSent_" + cpf, null));
             GlobalConfiguration.LastManualFragmentSent = ParseStoredDate(await GetStoredValue<string>("_lastManualFragmentSent_" + cpf, null));
             GlobalConfiguration.LastManualInput = ParseStoredDate(await GetStoredValue<string>("LastManualInput_" + cpf, null));
@@ -104,9 +105,10 @@ namespace LanraTec.Core.ViewModels
             if (report.Sucess)
             {
                 var records = GlobalConfiguration.DataRecord;
+                var days = report.stepList.Select(c => c.date.Date).Distinct().ToList();
+                records.RemoveAll(c => days.Contains(c.date.Date));
                 foreach (var fragment in report.stepList)
                 {
-                    records.RemoveAll(c => c.date == fragment.date);
                     records.Add(new GCCPulseStep { steps = fragment.steps, date = fragment.date, DateColected = DateTime.Now, identifier = GlobalConfiguration.Device?.Identifier });
                 }
 
