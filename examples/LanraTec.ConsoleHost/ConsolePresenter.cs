@@ -68,8 +68,11 @@ namespace LanraTec.ConsoleHost
             }
             else if (assignment.Success)
             {
-                var (target, property) = Locate(top, assignment.Groups[1].Value);
-                property.SetValue(target, ConvertTo(assignment.Groups[2].Value, property.PropertyType));
+                var (target, property) = Locate(top, assignment.Groups[1].Value, out var index);
+                if (index.HasValue)
+                    ((IList)property.GetValue(target))[index.Value] = ConvertTo(assignment.Groups[2].Value, property.PropertyType.GetGenericArguments().Single());
+                else
+                    property.SetValue(target, ConvertTo(assignment.Groups[2].Value, property.PropertyType));
             }
             else if (line.Length > 0)
             {
@@ -99,8 +102,6 @@ namespace LanraTec.ConsoleHost
             var value = property == null ? target : property.GetValue(target);
             return index.HasValue ? ((IList)value)[index.Value] : value;
         }
-
-        private static (object, PropertyInfo) Locate(object root, string path) => Locate(root, path, out _);
 
         private static (object, PropertyInfo) Locate(object root, string path, out int? index)
         {
@@ -175,7 +176,7 @@ namespace LanraTec.ConsoleHost
             if (value is DateTime date)
                 return date.ToString("dd/MM/yyyy HH:mm", CultureInfo.InvariantCulture);
             if (value == null || type.IsPrimitive || type.IsEnum || value is string || value is Guid || value is decimal)
-                return Convert.ToString(value, CultureInfo.InvariantCulture) ?? "-";
+                return value == null ? "-" : Convert.ToString(value, CultureInfo.InvariantCulture);
             if (depth == 0 || value is IEnumerable)
                 return type.Name;
             return "{" + string.Join(", ", Readable(value).Where(p => !typeof(ICommand).IsAssignableFrom(p.PropertyType))

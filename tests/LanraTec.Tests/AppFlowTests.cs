@@ -113,6 +113,12 @@ namespace LanraTec.Tests
 
             Assert.False(report.Sucess);
             Assert.Equal("Dispositivo não encontrado!", report.Message);
+
+            var adapter = Plugin.BLE.CrossBluetoothLE.Current.Adapter;
+            await adapter.StartScanningForDevicesAsync(new Guid[0]);
+            var scanning = adapter.IsScanning;
+            await adapter.StopScanningForDevicesAsync();
+            Assert.False(scanning);
         }
 
         [Fact]
@@ -132,6 +138,18 @@ namespace LanraTec.Tests
             Assert.False(new GCCPulseBLEGetSummaryResponse(error).Sucess);
             Assert.False(new GCCPulseBLEGetStepsPageResponse(error).Sucess);
             Assert.False(new GCCPulseBLEResponseIntensityRecord(error).Sucess);
+
+            GCCPulseBLEDeviceIntensityDataReport.LastKnowUpdatedTime = new DateTime(2019, 8, 7, 10, 0, 0);
+            try
+            {
+                var sinceLastSync = new GCCPulseBLEDeviceIntensityDataReport(summary);
+                sinceLastSync.ParseContent(new GCCPulseBLEResponseIntensityRecord(new byte[] { 0x85, 1, 9, 8, 19 }));
+                Assert.Equal(2, sinceLastSync.RequiredDayCount);
+            }
+            finally
+            {
+                GCCPulseBLEDeviceIntensityDataReport.LastKnowUpdatedTime = null;
+            }
 
             new GCCPulseBLEResponseIntensityRecord(new byte[] { 0x85, 0, 9, 8, 19 });
             var hour = new GCCPulseBLEResponseIntensityRecord(new byte[] { 0x86, 0, 2, 0xFF, 0xFF, 0, 10, 1, 2, 0xFF, 0xFF, 0, 5, 0, 1 });
@@ -228,6 +246,19 @@ namespace LanraTec.Tests
             Assert.Equal(2000, main.Steps.Steps);
             Assert.Equal(DateTime.Today, GlobalConfiguration.LastManualInput.Date);
             Assert.Single(main.StepsHistory);
+        }
+
+        [Fact]
+        public async Task ManualEntriesWithoutAStoredDeviceAddUp()
+        {
+            GlobalConfiguration.Trabalhador = Worker();
+            GlobalConfiguration.Device = null;
+            await StartApp();
+
+            GlobalConfiguration.UpdatestepsData(1500, DateTime.Now, true);
+            GlobalConfiguration.UpdatestepsData(2500, DateTime.Now, true);
+
+            Assert.Equal(2500, GlobalConfiguration.Steps.Steps);
         }
 
         [Fact]

@@ -70,6 +70,18 @@ namespace LanraTec.Tests
             Assert.Equal((cpf, nome, email, celular, DateTime.Parse(nascimento), genero),
                 (trabalhador.Cpf, trabalhador.Nome, trabalhador.Email, trabalhador.Celular, trabalhador.Nascimento, trabalhador.Genero));
         }
+        [Fact]
+        public async Task LoginOfAnIncompleteWorkerOpensSignUpWithTheStoredRecord()
+        {
+            await StartNewApp();
+            var stored = CompleteWorker("15350946056");
+            stored.Altura = 0;
+            Assert.True(await Mvx.IoCProvider.Resolve<ITrabalhadorService>().AddOrUpdate(stored));
+
+            var (host, _) = await Login("15350946056");
+
+            Assert.Equal("Carla Dias", host.Last<SignUpViewModel>().Trabalhador.Nome);
+        }
         #endregion
 
         #region SignUpViewModel
@@ -85,6 +97,11 @@ namespace LanraTec.Tests
             var filled = CompleteWorker("39053344705");
             filled.Nome = "Paulo Reis";
             signUp.Trabalhador = filled;
+            signUp.BirthDate = "0201";
+            await signUp.SignUpCommand.ExecuteAsync();
+            Assert.Equal("Data de nascimento inválida.", host.Alerts.Last());
+            Assert.IsType<SignUpViewModel>(host.Shown.Last());
+
             signUp.BirthDate = "02011979";
             await signUp.SignUpCommand.ExecuteAsync();
 
@@ -164,6 +181,13 @@ namespace LanraTec.Tests
             var host = await StartApp();
             await host.Last<MainViewModel>().ShowSettingsCommand.ExecuteAsync();
             var settings = host.Last<SettingViewModel>();
+
+            host.Answers.Enqueue("");
+            await settings.UpdateHeightCommand.ExecuteAsync();
+            host.Answers.Enqueue("x");
+            await settings.UpdateAbdominalSizeCommand.ExecuteAsync();
+            Assert.Equal((165.0, 80.0), (GlobalConfiguration.Trabalhador.Altura, GlobalConfiguration.Trabalhador.Circunferencia));
+            Assert.Empty(host.Alerts);
 
             host.Answers.Enqueue("172");
             await settings.UpdateHeightCommand.ExecuteAsync();

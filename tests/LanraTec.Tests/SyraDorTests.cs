@@ -59,8 +59,8 @@ namespace LanraTec.Tests
             Assert.Equal("Ana", Convert(new StringToEmptyConverter(), "Ana"));
             Assert.Equal(true, Convert(new IsNullConverter(), null));
             Assert.Equal(false, Convert(new IsNullConverter(), new object()));
-            Assert.Equal(true, Convert(new IsNullConverter(), "texto"));
-            Assert.Equal(false, Convert(new IsNullConverter(), ""));
+            Assert.Equal(false, Convert(new IsNullConverter(), "texto"));
+            Assert.Equal(true, Convert(new IsNullConverter(), ""));
         }
     }
 
@@ -92,6 +92,14 @@ namespace LanraTec.Tests
             Assert.Equal(hue, new ColorModel(red, green, blue).hue);
         }
 
+        [Theory]
+        [InlineData(400, 40)]
+        [InlineData(-400, 320)]
+        public void HueBeyondAFullTurnWraps(int hue, int wrapped)
+        {
+            Assert.Equal(new ColorModel(200, 40, 40) { hue = wrapped }.ToHex(), new ColorModel(200, 40, 40) { hue = hue }.ToHex());
+        }
+
         [Fact]
         public void ColourGoesThroughLuminanceSaturationAndHueAndBack()
         {
@@ -113,6 +121,7 @@ namespace LanraTec.Tests
             var darker = new ColorModel(125, 30, 30).TonalityChange(-2);
             Assert.Equal(new ColorModel(125, 30, 30).Luminance - 24, darker.Luminance);
             Assert.True(darker.Red < 125);
+            Assert.Equal("#FF000000", new ColorModel(20, 10, 10).TonalityChange(-5).ToHex());
         }
 
         [Fact]

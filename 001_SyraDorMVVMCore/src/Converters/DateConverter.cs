@@ -35,7 +35,7 @@ namespace SyraDor.MVVM.Core.Converters
 
         protected override string ConvertBack(string value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (string.IsNullOrWhiteSpace(value.ToString())) return "";
+            if (string.IsNullOrWhiteSpace(value)) return "";
 
             return Regex.Replace(value, "\\D", "");
         }

@@ -9,7 +9,7 @@ namespace SyraDor.MVVM.Core.Converters
         public override object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             if (value is string str)
-                return !string.IsNullOrWhiteSpace(str);
+                return string.IsNullOrWhiteSpace(str);
             return (value == null);
         }
     }

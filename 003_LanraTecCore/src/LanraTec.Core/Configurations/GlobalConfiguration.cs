@@ -81,7 +81,7 @@ namespace LanraTec.Core.Configurations
                         {
                             Steps = data.Select(c => c.steps).Aggregate((a, b) => a + b),
                             DateObtained = data.OrderByDescending(c => c.DateColected).FirstOrDefault().DateColected,
-                            Identifier = Device.Identifier
+                            Identifier = Device?.Identifier
 
                         };
                     }

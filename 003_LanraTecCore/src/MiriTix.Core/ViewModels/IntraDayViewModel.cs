@@ -48,7 +48,7 @@ namespace LanraTec.Core.ViewModels
 
                     for (int i = 0; i < 96; i++)
                     {
-                        zeroFragments.Add(new StepsModel { Steps = 0, DateFragment = DateTime.Now.Date.AddMinutes(i * 15) });
+                        zeroFragments.Add(new StepsModel { Steps = 0, DateFragment = Model.DateObtained.Value.Date.AddMinutes(i * 15) });
                     }
 
                     return zeroFragments;

@@ -81,7 +81,7 @@ namespace LanraTec.Core.ViewModels
                 }
                 else
                 {
-                    await NavigationService.Navigate<SignUpViewModel, TrabalhadorModel>(Trabalhador);
+                    await NavigationService.Navigate<SignUpViewModel, TrabalhadorModel>(trabalhador);
 
                     UserDialogs.HideLoading();
                 }

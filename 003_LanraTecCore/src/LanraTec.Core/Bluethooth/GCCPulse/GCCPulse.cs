@@ -146,7 +146,7 @@ namespace LanraTec.Core.Bluethooth.GCCPulse
         {
             try
             {
-                IService service = await device.GetServiceAsync(new Guid(Service));
+                service = await device.GetServiceAsync(new Guid(Service));
                 if (service != null)
                 {
                     this.TX = await service.GetCharacteristicAsync(new Guid(CharacteristicTX));
@@ -458,6 +458,7 @@ namespace LanraTec.Core.Bluethooth.GCCPulse
 
 
                     await adapter.StopScanningForDevicesAsync();
+                    adapter.ScanTimeoutElapsed -= OnScanTimeOutTryConnectElapsed;
                     return result;
                 }
                 else

@@ -33,7 +33,7 @@ namespace LanraTec.Core.Services
 		{
 			Console.WriteLine($"braveNex Totem - Caltavex: {call.Exception.Message}");
 
-            var content = await call.Response.Content.ReadAsStringAsync();
+            var content = call.Response == null ? null : await call.Response.Content.ReadAsStringAsync();
 
             Console.WriteLine($"braveNex Totem - Caltavex Content: {content}");
 

@@ -96,7 +96,8 @@ namespace LanraTec.Core.ViewModels
             {
                 var trabalhador = GlobalConfiguration.Trabalhador;
 
-                double.TryParse(result.Value, out var altura);
+                if (!double.TryParse(result.Value, out var altura))
+                    return;
 
                 trabalhador.Altura = altura;
 
@@ -114,7 +115,8 @@ namespace LanraTec.Core.ViewModels
             {
                 var trabalhador = GlobalConfiguration.Trabalhador;
 
-                double.TryParse(result.Value, out var circunferencia);
+                if (!double.TryParse(result.Value, out var circunferencia))
+                    return;
 
                 trabalhador.Circunferencia = circunferencia;
 

@@ -71,7 +71,16 @@ namespace LanraTec.Core.ViewModels
 
             if (!string.IsNullOrWhiteSpace(BirthDate))
             {
-                Trabalhador.Nascimento = DateTime.ParseExact(BirthDate, "ddMMyyyy", CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeLocal);
+                if (!DateTime.TryParseExact(BirthDate, "ddMMyyyy", CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeLocal, out var nascimento))
+                {
+                    UserDialogs.HideLoading();
+
+                    UserDialogs.Alert("Data de nascimento inválida.", "Atenção");
+
+                    return;
+                }
+
+                Trabalhador.Nascimento = nascimento;
             }
 
             Trabalhador.DataCriacao = DateTime.Now;

@@ -13,7 +13,7 @@ namespace LanraTec.Core.Models
         public DateTime DateFragment { get; set; }
         public string Identifier { get; set; }
         public long StepsGoal => 10000;
-        public float StepsPercent => Steps * 100 / StepsGoal;
+        public float StepsPercent => Steps * 100f / StepsGoal;
         public float StepsPercent2 => StepsPercent / 100;
         public string StepsDescription => $"{Steps} / {StepsGoal}";
         public string Calories

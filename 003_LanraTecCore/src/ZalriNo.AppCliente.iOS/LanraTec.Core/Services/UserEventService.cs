@@ -55,7 +55,7 @@ namespace LanraTec.Core.Services
         {
             Console.WriteLine($"mCare Totem - Caltavex: {call.Exception.Message}");
 
-            var content = await call.Response.Content.ReadAsStringAsync();
+            var content = call.Response == null ? null : await call.Response.Content.ReadAsStringAsync();
             Console.WriteLine($"mCare Totem - Caltavex Content: {content}");
 
             call.ExceptionHandled = false;

@@ -133,7 +133,7 @@ namespace SyraDor.MVVM.Core.Models.DinamicClasses
             {
                 SetHue();
                 SetSaturation();
-                _luminance = value > 100 ? 100 : value;
+                _luminance = value > 100 ? 100 : value < 0 ? 0 : value;
                 SetRGB();
             }
         }
@@ -181,7 +181,7 @@ namespace SyraDor.MVVM.Core.Models.DinamicClasses
             {
                 SetLuminance();
                 SetSaturation();
-                _hue = Math.Abs(value) > 360 ? value < 0 ? (int)((Math.Floor((float)(value / 360)) - (value / 360)) * 360) + 360 : (int)(Math.Floor((float)(value / 360)) - (value / 360)) * 360 : value < 0 ? value + 360 : value;
+                _hue = Math.Abs(value) > 360 ? value < 0 ? (value % 360) + 360 : value % 360 : value < 0 ? value + 360 : value;
                 SetRGB();
             }
         }

@@ -81,7 +81,7 @@ namespace LanraTec.Core.Bluethooth.GCCPulse.Models
                 if (LastKnowUpdatedTime != null) //caso exista registro de ultima vez.
                 {
                     //enucias o numero necessario de dias ate ser atingido o ultimo registro presente no telefone.
-                    NumberOfRequiredDays = LastKnowUpdatedTime.Value.Date.Subtract(GCCPulseBLEResponseIntensityRecord.CurrentIntensityDay.Date).Days;
+                    NumberOfRequiredDays = GCCPulseBLEResponseIntensityRecord.CurrentIntensityDay.Date.Subtract(LastKnowUpdatedTime.Value.Date).Days;
                     NumberOfRequiredDays = NumberOfRequiredDays == 0 ? 1 : NumberOfRequiredDays;
                     RequiredDayCount = NumberOfRequiredDays;
                 }

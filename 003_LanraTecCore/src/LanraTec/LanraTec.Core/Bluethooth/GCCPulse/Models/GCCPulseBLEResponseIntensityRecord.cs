@@ -25,7 +25,7 @@ namespace LanraTec.Core.Bluethooth.GCCPulse.Models
         public GCCPulseBLEResponseIntensityRecord(byte[] dataToParse) : base(dataToParse)
         {
 
-            GCCPulseDataReceiver.GCCPulseDataFlag responseCode = GCCPulseDataReceiver.GetResponsecode(dataToParse[0]);
+            GCCPulseDataReceiver.GCCPulseDataFlag responseCode = dataToParse.Length > 0 ? GCCPulseDataReceiver.GetResponsecode(dataToParse[0]) : GCCPulseDataReceiver.GCCPulseDataFlag.UnexpectedResult;
 
 
             switch (responseCode)
