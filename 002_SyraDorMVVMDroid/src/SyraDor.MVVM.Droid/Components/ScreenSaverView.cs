@@ -55,7 +55,16 @@ namespace SyraDor.MVVM.Droid.Components
         protected override void OnAttachedToWindow()
         {
             base.OnAttachedToWindow();
-            Initialize();
+            if (AnimationFadeInImage == null)
+                Initialize();
+            else if (ColorAnimtation != null && Visibility == ViewStates.Visible)
+                ShowAnimation();
+        }
+
+        protected override void OnDetachedFromWindow()
+        {
+            HideAnimation();
+            base.OnDetachedFromWindow();
         }
         
         public override ViewStates Visibility

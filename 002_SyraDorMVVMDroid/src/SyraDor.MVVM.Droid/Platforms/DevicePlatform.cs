@@ -40,8 +40,10 @@ namespace SyraDor.MVVM.Droid.Platforms
                     mimeType = "text/plain";
                     break;
                 case ".doc":
-                case ".docx":
                     mimeType = "application/msword";
+                    break;
+                case ".docx":
+                    mimeType = "application/vnd.openxmlformats-officedocument.wordprocessingml.document";
                     break;
 
                 case ".pdf":
@@ -49,14 +51,18 @@ namespace SyraDor.MVVM.Droid.Platforms
                     break;
 
                 case ".xls":
-                case ".xlsx":
                     mimeType = "application/vnd.ms-excel";
+                    break;
+                case ".xlsx":
+                    mimeType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
                     break;
 
                 case ".jpg":
                 case ".jpeg":
-                case ".png":
                     mimeType = "image/jpeg";
+                    break;
+                case ".png":
+                    mimeType = "image/png";
                     break;
 
                 default:
@@ -83,7 +89,7 @@ namespace SyraDor.MVVM.Droid.Platforms
             }
 
             var chooser = Android.Content.Intent.CreateChooser(intent, "Open file with: ");
-            next.StartActivity(intent);
+            next.StartActivity(chooser);
         }
 
         readonly string EULA_PREFIX = "appeula";

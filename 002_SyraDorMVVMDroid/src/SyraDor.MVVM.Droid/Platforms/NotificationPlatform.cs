@@ -63,7 +63,7 @@ namespace SyraDor.MVVM.Droid.Platforms
             var intent = Open(filePath);
             if (intent != null)
             {
-                Android.App.PendingIntent pendingIntent = Android.App.PendingIntent.GetActivity(context, 0, intent, Android.App.PendingIntentFlags.CancelCurrent);
+                Android.App.PendingIntent pendingIntent = Android.App.PendingIntent.GetActivity(context, id, intent, Android.App.PendingIntentFlags.CancelCurrent);
                 builder.SetContentIntent(pendingIntent);
             }
 
@@ -84,8 +84,10 @@ namespace SyraDor.MVVM.Droid.Platforms
                     mimeType = "text/plain";
                     break;
                 case ".doc":
-                case ".docx":
                     mimeType = "application/msword";
+                    break;
+                case ".docx":
+                    mimeType = "application/vnd.openxmlformats-officedocument.wordprocessingml.document";
                     break;
 
                 case ".pdf":
@@ -93,14 +95,18 @@ namespace SyraDor.MVVM.Droid.Platforms
                     break;
 
                 case ".xls":
-                case ".xlsx":
                     mimeType = "application/vnd.ms-excel";
+                    break;
+                case ".xlsx":
+                    mimeType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
                     break;
 
                 case ".jpg":
                 case ".jpeg":
-                case ".png":
                     mimeType = "image/jpeg";
+                    break;
+                case ".png":
+                    mimeType = "image/png";
                     break;
 
                 default:

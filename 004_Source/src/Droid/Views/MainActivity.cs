@@ -100,7 +100,7 @@ namespace LanraTec.Event.Droid.Views
         void ACTCreateNotificationChannel()
         {
             var alarmIntent = new Intent(this, typeof(LocalNotificationReceiver));
-            var pendingIntent = PendingIntent.GetBroadcast(this, 404, alarmIntent, PendingIntentFlags.NoCreate);            
+            var pendingIntent = PendingIntent.GetBroadcast(this, 0, alarmIntent, PendingIntentFlags.NoCreate);            
 
             if (pendingIntent == null)
             {
@@ -357,7 +357,7 @@ namespace LanraTec.Event.Droid.Views
                     && ActivityCompat.ShouldShowRequestPermissionRationale(this, Android.Manifest.Permission.Bluetooth)
                     )
                 {
-                    Task.Factory.StartNew(ShowRequestPermissionRationale);
+                    RunOnUiThread(ShowRequestPermissionRationale);
                 }
                 else
                 {
@@ -386,7 +386,7 @@ namespace LanraTec.Event.Droid.Views
             var dialog = builder.Create();
             dialog.SetTitle(title);
             dialog.SetMessage(message);
-            dialog.DismissEvent += (sender, e) =>
+            dialog.CancelEvent += (sender, e) =>
             {
                 onOk?.Invoke();
             };
@@ -410,7 +410,7 @@ namespace LanraTec.Event.Droid.Views
             var dialog = builder.Create();
             dialog.SetTitle(title);
             dialog.SetMessage(message);
-            dialog.DismissEvent += (sender, e) =>
+            dialog.CancelEvent += (sender, e) =>
             {
                 onNo?.Invoke();
             };

@@ -44,6 +44,13 @@ namespace SyraDor.MVVM.Droid.Fragments
             return view;
         }
 
+        public override void OnDestroyView()
+        {
+            if (_drawerToggle != null)
+                baseActivity.Drawer.RemoveDrawerListener(_drawerToggle);
+            base.OnDestroyView();
+        }
+
         public override void OnConfigurationChanged(Android.Content.Res.Configuration newConfig)
         {
             base.OnConfigurationChanged(newConfig);

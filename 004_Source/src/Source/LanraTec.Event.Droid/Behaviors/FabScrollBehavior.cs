@@ -28,11 +28,23 @@ namespace LanraTec.Event.Droid.Behaviors
 
             if (dyConsumed > 0 && fabButton.Visibility == ViewStates.Visible)
             {
-                fabButton.Hide();
+                fabButton.Hide(new HiddenAsInvisibleListener());
             }
             else if (dyConsumed < 0 && fabButton.Visibility != ViewStates.Visible)
             {
                 fabButton.Show();
+            }
+        }
+
+        /// <summary>
+        /// Leaves the hidden button invisible instead of gone, so the coordinator still sends it the nested scrolls that show it again.
+        /// </summary>
+        class HiddenAsInvisibleListener : FloatingActionButton.OnVisibilityChangedListener
+        {
+            public override void OnHidden(FloatingActionButton fab)
+            {
+                base.OnHidden(fab);
+                fab.Visibility = ViewStates.Invisible;
             }
         }
     }

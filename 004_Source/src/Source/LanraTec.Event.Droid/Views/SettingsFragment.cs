@@ -47,7 +47,10 @@ namespace LanraTec.Event.Droid.Views
             heightPreference.Summary = GlobalConfiguration.Trabalhador?.Altura.ToString() + " cm";
             heightPreference.PreferenceChange += (s, e) =>
             {
-                GlobalConfiguration.Trabalhador.Altura = Convert.ToInt32(e.NewValue.ToString());
+                if (GlobalConfiguration.Trabalhador == null || !int.TryParse(e.NewValue?.ToString(), out var altura))
+                    return;
+
+                GlobalConfiguration.Trabalhador.Altura = altura;
                 heightPreference.Summary = GlobalConfiguration.Trabalhador?.Altura.ToString() + " cm";
 
                 if (ViewModel.UpdateTrabalhadorCommand.CanExecute())
@@ -59,7 +62,10 @@ namespace LanraTec.Event.Droid.Views
             abSizePreference.Summary = GlobalConfiguration.Trabalhador?.Circunferencia.ToString() + " cm";
             abSizePreference.PreferenceChange += (s, e) =>
             {
-                GlobalConfiguration.Trabalhador.Circunferencia = Convert.ToInt32(e.NewValue.ToString());
+                if (GlobalConfiguration.Trabalhador == null || !int.TryParse(e.NewValue?.ToString(), out var circunferencia))
+                    return;
+
+                GlobalConfiguration.Trabalhador.Circunferencia = circunferencia;
                 abSizePreference.Summary = GlobalConfiguration.Trabalhador?.Circunferencia.ToString() + " cm";
 
                 if (ViewModel.UpdateTrabalhadorCommand.CanExecute())

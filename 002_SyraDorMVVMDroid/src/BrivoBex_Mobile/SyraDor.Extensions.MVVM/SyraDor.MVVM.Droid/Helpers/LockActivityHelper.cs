@@ -35,7 +35,7 @@ namespace SyraDor.MVVM.Droid.Helpers
         public OverlayDialog(Activity activity) : base(activity, Resource.Style.OverlayDialog)
         {
             var lp = Window.Attributes;
-            lp.Type = WindowManagerTypes.SystemError;
+            lp.Type = WindowManagerTypes.Application;
             lp.DimAmount = 0.0f;
             lp.Width = 0;
             lp.Height = 0;

@@ -27,7 +27,7 @@ namespace LanraTec.Event.Droid.Services.Alarms
                 .SetContentTitle("Sincronizar")
                 .SetContentText("Por favor, sincronize os dados do seu pedômetro!")
                 .SetSmallIcon(Resource.Drawable.icon_notification)
-                .SetPriority((int) NotificationImportance.Default)
+                .SetPriority(NotificationCompat.PriorityDefault)
                 .SetVibrate(new long[] {})
                 .SetAutoCancel(true);
 
