@@ -9,7 +9,7 @@ namespace SyraDor.MVVM.Core.Configuration
         public static bool EventEnable = false;
         private static ColorModel _primaryColor = new ColorModel(125, 30, 30, 255);
         public static ColorModel PrimaryColor { get => _primaryColor; set { _primaryColor = value; if (EventEnable) { UpdateLayout?.Invoke(); } } }
-        public static ColorModel _accentColor = new ColorModel(168, 168, 168, 255);
+        private static ColorModel _accentColor = new ColorModel(168, 168, 168, 255);
         public static ColorModel AccentColor { get => _accentColor; set { _accentColor = value; if (EventEnable) { UpdateLayout?.Invoke(); } } }
         public static ColorModel PrimaryDarkColor { get { return PrimaryColor.TonalityChange(-2); } }
         private static ColorModel _backGroundColor = new ColorModel(125, 30, 30, 255);

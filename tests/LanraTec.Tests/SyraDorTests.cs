@@ -89,7 +89,7 @@ namespace LanraTec.Tests
         [InlineData(30, 144, 255, 210)]
         public void HueOfAColourIncludingTwoEqualTopChannels(int red, int green, int blue, int hue)
         {
-            Assert.Equal(hue, new ColorModel(red, green, blue).hue);
+            Assert.Equal(hue, new ColorModel(red, green, blue).Hue);
         }
 
         [Theory]
@@ -97,7 +97,7 @@ namespace LanraTec.Tests
         [InlineData(-400, 320)]
         public void HueBeyondAFullTurnWraps(int hue, int wrapped)
         {
-            Assert.Equal(new ColorModel(200, 40, 40) { hue = wrapped }.ToHex(), new ColorModel(200, 40, 40) { hue = hue }.ToHex());
+            Assert.Equal(new ColorModel(200, 40, 40) { Hue = wrapped }.ToHex(), new ColorModel(200, 40, 40) { Hue = hue }.ToHex());
         }
 
         [Fact]
@@ -106,9 +106,9 @@ namespace LanraTec.Tests
             var color = new ColorModel(200, 40, 40);
             var copy = new ColorModel(0, 0, 0) { Luminance = color.Luminance };
             copy.Saturation = color.Saturation;
-            copy.hue = color.hue;
+            copy.Hue = color.Hue;
 
-            Assert.Equal((0, 47, 67), (color.hue, color.Luminance, color.Saturation));
+            Assert.Equal((0, 47, 67), (color.Hue, color.Luminance, color.Saturation));
             Assert.InRange(Math.Abs(copy.Red - 200) + Math.Abs(copy.Green - 40) + Math.Abs(copy.Blue - 40), 0, 6);
         }
 

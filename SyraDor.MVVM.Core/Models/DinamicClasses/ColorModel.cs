@@ -163,7 +163,7 @@ namespace SyraDor.MVVM.Core.Models.DinamicClasses
         }
 
         [JsonIgnore]
-        public int hue
+        public int Hue
         {
             get
             {
