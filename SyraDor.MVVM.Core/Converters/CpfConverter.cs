@@ -11,7 +11,7 @@ namespace SyraDor.MVVM.Core.Converters
         {
             if (string.IsNullOrWhiteSpace(value)) return "";
 
-            var strNoLetter = Regex.Replace(value.ToString(), "\\D", "");
+            var strNoLetter = Regex.Replace(value, "\\D", "");
             if (strNoLetter.Length < 3)
             {
                 return strNoLetter;

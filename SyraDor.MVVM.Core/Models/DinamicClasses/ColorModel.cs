@@ -94,7 +94,7 @@ namespace SyraDor.MVVM.Core.Models.DinamicClasses
 
         public ColorModel ToContrast()
         {
-            double brightness = 1d - ((0.299 * (double)Red + 0.587 * (double)Green + 0.114 * (double)Blue) / 255);
+            double brightness = 1d - ((0.299 * Red + 0.587 * Green + 0.114 * Blue) / 255);
             int value = brightness < 0.5 ? 0 : 255;
 
             return new ColorModel(value, value, value, 255);
@@ -102,7 +102,7 @@ namespace SyraDor.MVVM.Core.Models.DinamicClasses
 
         public ColorModel ToContrastTransparent()
         {
-            double brightness = 1d - ((0.299 * (double)Red + 0.587 * (double)Green + 0.114 * (double)Blue) / 255);
+            double brightness = 1d - ((0.299 * Red + 0.587 * Green + 0.114 * Blue) / 255);
             int value = brightness < 0.5 ? 0 : 255;
             int transparent = brightness < 0.5 ? 51 : 121;
 
@@ -188,7 +188,7 @@ namespace SyraDor.MVVM.Core.Models.DinamicClasses
 
         private void SetLuminance()
         {
-            _luminance = (int)Math.Round(((float)(Math.Max(Red, Math.Max(Green, Blue)) + Math.Min(Red, Math.Min(Green, Blue))) / 510f) * 100);
+            _luminance = (int)Math.Round(((Math.Max(Red, Math.Max(Green, Blue)) + Math.Min(Red, Math.Min(Green, Blue))) / 510f) * 100);
         }
 
         private void SetSaturation()
@@ -202,11 +202,11 @@ namespace SyraDor.MVVM.Core.Models.DinamicClasses
             {
                 if (Luminance < 50)
                 {
-                    _saturation = (int)Math.Round(((float)((max - min) / (max + min)) * 100));
+                    _saturation = (int)Math.Round((max - min) / (max + min) * 100);
                 }
                 else
                 {
-                    _saturation = (int)Math.Round(((float)((max - min) / (510f - max - min)) * 100));
+                    _saturation = (int)Math.Round((max - min) / (510f - max - min) * 100);
                 }
             }
 
@@ -222,13 +222,13 @@ namespace SyraDor.MVVM.Core.Models.DinamicClasses
                 _hue = (!_hue.HasValue) ? 0 : _hue;
             else
             {
-                if ((float)Red >= Math.Max(Blue, Green))
-                    h = (((float)Green - (float)Blue) / ((float)Red - Math.Min(Blue, Green)));
+                if (Red >= Math.Max(Blue, Green))
+                    h = ((Green - Blue) / ((float)Red - Math.Min(Blue, Green)));
                 else
-                    if ((float)Green >= Math.Max(Red, Blue))
-                    h = (float)(2d + (((float)Blue - (float)Red) / ((float)Green - Math.Min(Blue, Red))));
+                    if (Green >= Math.Max(Red, Blue))
+                    h = (float)(2d + ((Blue - Red) / ((float)Green - Math.Min(Blue, Red))));
                 else
-                    h = (float)(4d + (((float)Red - (float)Green) / ((float)Blue - Math.Min(Green, Red))));
+                    h = (float)(4d + ((Red - Green) / ((float)Blue - Math.Min(Green, Red))));
 
                 _hue = (int)Math.Round(h < 0 ? (h * 60) + 360 : h * 60);
             }
@@ -251,7 +251,7 @@ namespace SyraDor.MVVM.Core.Models.DinamicClasses
                 return;
             }
 
-            float TempVal1 = (_luminance < 50) ? ((float)_luminance.Value / 100) * (1 + ((float)_saturation.Value / 100)) : (((float)_luminance.Value + (float)_saturation.Value) / 100) - ((float)_luminance.Value * ((float)_saturation.Value / 10000));
+            float TempVal1 = (_luminance < 50) ? ((float)_luminance.Value / 100) * (1 + ((float)_saturation.Value / 100)) : (((float)_luminance.Value + _saturation.Value) / 100) - (_luminance.Value * ((float)_saturation.Value / 10000));
             float TempVal2 = 2 * ((float)_luminance.Value / 100) - TempVal1;
 
             float TempHue = (float)_hue.Value / 360;
