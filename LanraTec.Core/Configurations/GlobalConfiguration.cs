@@ -233,15 +233,15 @@ namespace LanraTec.Core.Configurations
         {
             if (IsManual)
             {
-                var newSteps = Steps.Steps;
-                DataRecord.Add(new GCCPulseStep { steps = steps - (int)newSteps, date = date, DateColected = DateTime.Now, identifier = Device?.Identifier });
+                var currentSteps = Steps.Steps;
+                DataRecord.Add(new GCCPulseStep { steps = steps - (int)currentSteps, date = date, DateColected = DateTime.Now, identifier = Device?.Identifier });
                 DataRecord = DataRecord;
                 LastManualInput = date;
             }
             else
             {
-                var newSteps = Steps.Steps;
-                DataRecord.Add(new GCCPulseStep { steps = steps - (int)newSteps, date = date, DateColected = DateTime.Now, identifier = Device?.Identifier });
+                var currentSteps = Steps.Steps;
+                DataRecord.Add(new GCCPulseStep { steps = steps - (int)currentSteps, date = date, DateColected = DateTime.Now, identifier = Device?.Identifier });
                 DataRecord = DataRecord;
                 LastInput = date;
             }

@@ -24,18 +24,18 @@ namespace LanraTec.Core.Converters
 
             if (numbers.Length <= 7)
             {
-                var primeirosDoisNumemrosTelefone = numbers.Substring(0, 2);
+                var primeirosDoisNumerosTelefone = numbers.Substring(0, 2);
                 var restante = numbers.Substring(2, numbers.Length - 2);
 
-                return $"({primeirosDoisNumemrosTelefone}) {restante}";
+                return $"({primeirosDoisNumerosTelefone}) {restante}";
             }
             else
             {
-                var primeirosDoisNumemrosTelefone = numbers.Substring(0, 2);
-                var doisProximosCoNjuntos = numbers.Substring(2, 5);
+                var primeirosDoisNumerosTelefone = numbers.Substring(0, 2);
+                var proximosCincoNumeros = numbers.Substring(2, 5);
                 var restante = numbers.Substring(7, numbers.Length - 7);
 
-                return $"({primeirosDoisNumemrosTelefone}) {doisProximosCoNjuntos}-{restante}";
+                return $"({primeirosDoisNumerosTelefone}) {proximosCincoNumeros}-{restante}";
             }
         }
         protected override long ConvertBack(string value, Type targetType, object parameter, CultureInfo culture)

@@ -11,8 +11,8 @@ namespace LanraTec.Core.Helpers
         {
             try
             {
-                var key = CrossSecureStorage.Current.GetValue(keyStoreEnum.ToString());
-                return key == null ? null : JsonConvert.DeserializeObject<T>(key);
+                var json = CrossSecureStorage.Current.GetValue(keyStoreEnum.ToString());
+                return json == null ? null : JsonConvert.DeserializeObject<T>(json);
             }
             catch (Exception)
             {

@@ -1,10 +1,13 @@
+using Newtonsoft.Json;
+
 namespace LanraTec.Core.Models
 {
     public class UserEventModel
     {
         public string Nome { get; set; }
         public string Nome_Visivel_Na_Credencial { get; set; }
-        public string Nascimwento { get; set; }
+        [JsonProperty("Nascimwento")]
+        public string Nascimento { get; set; }
         public string Empresa { get; set; }
         public string Cnpj { get; set; }
         public string Porte_Empresa { get; set; }

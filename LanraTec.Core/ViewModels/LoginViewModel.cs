@@ -114,7 +114,7 @@ namespace LanraTec.Core.ViewModels
 
                     Trabalhador.Celular = parseCelular;
 
-                    DateTime.TryParse(userEventDetails.Nascimwento, out DateTime nascimentoObtained);
+                    DateTime.TryParse(userEventDetails.Nascimento, out DateTime nascimentoObtained);
 
                     Trabalhador.Nascimento = nascimentoObtained;
 

@@ -90,7 +90,7 @@ namespace LanraTec.Tests
 
             var report = await pulse.TryGetIntensity();
             var mode = await pulse.TryConnectAndChangemode();
-            var page = await pulse.TryConnectAndStractDataAsync();
+            var page = await pulse.TryConnectAndExtractDataAsync();
 
             Assert.True(report.Sucess);
             Assert.Equal(192, report.stepList.Count);

@@ -361,7 +361,7 @@ namespace LanraTec.Core.Bluethooth.GCCPulse
                 waitingForData = true;
                 await TX.WriteAsync(command);
 
-                if (await Assert(() => currentdata != null, DataTimeout))
+                if (await WaitUntil(() => currentdata != null, DataTimeout))
                 {
                     waitingForData = false;
                     T readdata = GCCPulseDataReceiver.ReadData<T>(currentdata);
@@ -384,7 +384,7 @@ namespace LanraTec.Core.Bluethooth.GCCPulse
         ///<summary>
         /// Aguarda enquanto o predicado for false, por padrao, aguarda 5 segundos
         /// </summary>
-        private async Task<bool> Assert(Func<bool> predicate, int milisecondsTimepout = 5000)
+        private async Task<bool> WaitUntil(Func<bool> predicate, int millisecondsTimeout = 5000)
         {
             return await Task.Factory.StartNew(() =>
             {
@@ -393,7 +393,7 @@ namespace LanraTec.Core.Bluethooth.GCCPulse
                 bool result = (SpinWait.SpinUntil(() =>
                 {
                     return predicate.Invoke() || this.AbortAwaiters;
-                }, milisecondsTimepout));
+                }, millisecondsTimeout));
 
                 if (this.AbortAwaiters)
                 {
@@ -451,7 +451,7 @@ namespace LanraTec.Core.Bluethooth.GCCPulse
                     adapter.ScanTimeoutElapsed += OnScanTimeOutTryConnectElapsed;
                     await adapter.StartScanningForDevicesAsync(new Guid[] { new Guid(Service) }, (x) => { return DeviceFilterFunction(x); });
 
-                    bool result = await Assert(() =>
+                    bool result = await WaitUntil(() =>
                     {
                         return device != null;
                     }, 20000);
@@ -527,7 +527,7 @@ namespace LanraTec.Core.Bluethooth.GCCPulse
         /// Tenta conectar ao dispositovo e solita leitura de passos
         /// </summary>
         /// <returns></returns>
-        public async Task<GCCPulseBLEGetStepsPageResponse> TryConnectAndStractDataAsync(object? token = null)
+        public async Task<GCCPulseBLEGetStepsPageResponse> TryConnectAndExtractDataAsync(object? token = null)
         {
             CancellationToken cancellationToken = default;
             if (token is CancellationToken tokenc)

@@ -36,7 +36,7 @@ namespace LanraTec.Core.Bluethooth.GCCPulse
         }
 
         //Command 52 + 03+ i + j.
-        public static byte[] GetIntesityOfDayByHour(byte i, byte j)
+        public static byte[] GetIntensityOfDayByHour(byte i, byte j)
         {
             return new byte[4] { 0x34, 0x03, i, j };
         }

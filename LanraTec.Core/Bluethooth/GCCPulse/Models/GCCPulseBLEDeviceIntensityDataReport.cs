@@ -58,7 +58,7 @@ namespace LanraTec.Core.Bluethooth.GCCPulse.Models
         /// <returns></returns>
         public byte[] GetNextCommand()
         {
-            return GCCPulseCommandBuilder.GetIntesityOfDayByHour((byte)(CurrentDayRequest - 1), (byte)CurrentHourRequest);
+            return GCCPulseCommandBuilder.GetIntensityOfDayByHour((byte)(CurrentDayRequest - 1), (byte)CurrentHourRequest);
         }
 
         /// <summary>

@@ -34,7 +34,7 @@ namespace LanraTec.Core.Bluethooth.GCCPulse.Models
                     {
                         CommandResponse = GCCPulseDataReceiver.GCCPulseDataFlag.IntensityDayIndex;
                         Sucess = true;
-                        SetDateFrom133(dataToParse);
+                        SetDateFromIntensityDayIndex(dataToParse);
                         break;
                     }
                 case GCCPulseDataReceiver.GCCPulseDataFlag.IntensityDayData:
@@ -53,7 +53,7 @@ namespace LanraTec.Core.Bluethooth.GCCPulse.Models
             }
         }
 
-        public void SetDateFrom133(byte[] dataToParse)
+        public void SetDateFromIntensityDayIndex(byte[] dataToParse)
         {
             if (dataToParse[0] == 133)
             {//DATE ANSWER
