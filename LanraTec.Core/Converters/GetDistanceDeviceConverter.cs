@@ -12,8 +12,7 @@ namespace LanraTec.Core.Converters
             var power = value.Rssi * -1;
             if (power <= 100)
             {
-                var c = 100 - power;
-                return $"{c} %";
+                return $"{100 - power} %";
             }
             else
             {

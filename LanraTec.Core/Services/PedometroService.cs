@@ -17,11 +17,9 @@ namespace LanraTec.Core.Services
             try
             {
                 using var client = new FlurlClient(BASE_URL);
-                var response = await client.Request("/pedometros")
+                return await client.Request("/pedometros")
                     .PostJsonAsync(model.Select(c => new PedometroModel(c)))
                     .ReceiveJson<PedometroResponse>();
-
-                return response;
             }
             catch
             {

@@ -15,10 +15,8 @@ namespace LanraTec.Core.Services
             try
             {
                 using var client = new FlurlClient(BASE_URL);
-                var response = await client.Request("/trabalhador/" + cpf)
+                return await client.Request("/trabalhador/" + cpf)
                     .GetJsonAsync<TrabalhadorModel>();
-
-                return response;
             }
             catch
             {

@@ -41,9 +41,7 @@ namespace LanraTec.Core.Services
             try
             {
                 using var client = new FlurlClient(BASE_URL);
-                var response = await client.Request("/getezvida.php?cpf=" + cpf).GetJsonAsync<UserEventModel>();
-
-                return response;
+                return await client.Request("/getezvida.php?cpf=" + cpf).GetJsonAsync<UserEventModel>();
             }
             catch
             {

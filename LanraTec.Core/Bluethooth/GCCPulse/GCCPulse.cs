@@ -268,7 +268,7 @@ namespace LanraTec.Core.Bluethooth.GCCPulse
                                 if (stepData != null && stepData.Sucess)
                                 {
                                     reportData.ParseContent(stepData);
-                                    this.OnDataProgressChange?.Invoke(((float)(((reportData.RequiredDayCount - reportData.NumberOfRequiredDays) * 25) + reportData.CurrentHourRequest)) / ((float)(reportData.RequiredDayCount * 25)), (reportData.RequiredDayCount - reportData.NumberOfRequiredDays) * 25 + reportData.CurrentHourRequest, (reportData.RequiredDayCount * 25));
+                                    this.OnDataProgressChange?.Invoke(((float)(((reportData.RequiredDayCount - reportData.NumberOfRequiredDays) * 25) + reportData.CurrentHourRequest)) / (reportData.RequiredDayCount * 25), (reportData.RequiredDayCount - reportData.NumberOfRequiredDays) * 25 + reportData.CurrentHourRequest, (reportData.RequiredDayCount * 25));
                                 }
                                 else
                                 {

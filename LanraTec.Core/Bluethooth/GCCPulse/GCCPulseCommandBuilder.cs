@@ -17,8 +17,7 @@ namespace LanraTec.Core.Bluethooth.GCCPulse
             byte hour = (byte)date.Hour;
             byte minute = (byte)date.Minute;
             byte second = (byte)date.Second;
-            byte[] command = new byte[7] { 0x31, second, minute, hour, day, month, year };
-            return command;
+            return new byte[7] { 0x31, second, minute, hour, day, month, year };
         }
 
         //Gets steps by index.

@@ -21,7 +21,7 @@ namespace LanraTec.Core.Bluethooth.GCCPulse
             IntensityDayData = 0x86,
             PulseRequestError = 0x90,
             PulseARest = 0x91,
-            UnexpectedResult = (byte)0x00,
+            UnexpectedResult = 0x00,
         }
     }
 }

@@ -55,7 +55,7 @@ namespace LanraTec.Core.Bluethooth.GCCPulse.Models
 
         public void SetDateFromIntensityDayIndex(byte[] dataToParse)
         {
-            if (dataToParse[0] == 133)
+            if (GCCPulseDataReceiver.GetResponsecode(dataToParse[0]) == GCCPulseDataReceiver.GCCPulseDataFlag.IntensityDayIndex)
             {//DATE ANSWER
 
 
