@@ -27,7 +27,7 @@ namespace LanraTec.Core.Bluethooth.GCCPulse.Models
 
         public int RequiredDayCount = 0;
         bool HasNextCommand = true;
-        public GCCPulseBLEDeviceIntensityDataReport(string ErrorMEssage, Exception Exception = null) : base(ErrorMEssage, Exception)
+        public GCCPulseBLEDeviceIntensityDataReport(string ErrorMessage, Exception Exception = null) : base(ErrorMessage, Exception)
         {
         }
         public GCCPulseBLEDeviceIntensityDataReport(byte[] data) : base(data)

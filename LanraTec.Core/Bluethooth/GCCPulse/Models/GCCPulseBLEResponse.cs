@@ -32,11 +32,11 @@ namespace LanraTec.Core.Bluethooth.GCCPulse.Models
             }
             return identifier;
         }
-        public GCCPulseBLEResponse(string ErrorMEssage, Exception Exception = null)
+        public GCCPulseBLEResponse(string ErrorMessage, Exception Exception = null)
         {
             Sucess = false;
             this.Exception = Exception;
-            this.Message = ErrorMEssage;
+            this.Message = ErrorMessage;
         }
 
         /// <summary>
