@@ -13,36 +13,36 @@ namespace SyraDor.MVVM.Droid.Activities
         where TViewModel : class, IBaseViewModel
     {
         protected abstract int LayoutResId { get; }
-        private Action Updatelayout;
+        private Action _updateLayout;
 
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
             SetContentView(LayoutResId);
 
-            Updatelayout = () => DinamicColorSet.SetColorRecursivelly((ViewGroup)FindViewById(Android.Resource.Id.Content).RootView);
-            DynamicColorConfiguration.UpdateLayout += Updatelayout;
+            _updateLayout = () => DinamicColorSet.SetColorRecursively((ViewGroup)FindViewById(Android.Resource.Id.Content).RootView);
+            DynamicColorConfiguration.UpdateLayout += _updateLayout;
         }
 
         public override void SetContentView(int layoutResId)
         {
             base.SetContentView(layoutResId);
             //changes all static colors
-            DinamicColorSet.SetColorRecursivelly((ViewGroup)FindViewById(Android.Resource.Id.Content).RootView);
+            DinamicColorSet.SetColorRecursively((ViewGroup)FindViewById(Android.Resource.Id.Content).RootView);
         }
 
         public override void SetContentView(View view)
         {
             base.SetContentView(view);
             //changes all static colors
-            DinamicColorSet.SetColorRecursivelly((ViewGroup)FindViewById(Android.Resource.Id.Content).RootView);
+            DinamicColorSet.SetColorRecursively((ViewGroup)FindViewById(Android.Resource.Id.Content).RootView);
         }
 
         public override void SetContentView(View view, ViewGroup.LayoutParams @params)
         {
             base.SetContentView(view, @params);
             //changes all static colors
-            DinamicColorSet.SetColorRecursivelly((ViewGroup)FindViewById(Android.Resource.Id.Content).RootView);
+            DinamicColorSet.SetColorRecursively((ViewGroup)FindViewById(Android.Resource.Id.Content).RootView);
         }
 
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults)
@@ -54,7 +54,7 @@ namespace SyraDor.MVVM.Droid.Activities
 
         protected override void OnDestroy()
         {
-            DynamicColorConfiguration.UpdateLayout -= Updatelayout;
+            DynamicColorConfiguration.UpdateLayout -= _updateLayout;
             base.OnDestroy();
         }
 

@@ -9,7 +9,7 @@ namespace SyraDor.MVVM.Droid.Activities
     {
         private DrawerLayout _drawer;
 
-        public abstract int DrawerLayoutReId { get; }
+        public abstract int DrawerLayoutResId { get; }
 
         public DrawerLayout Drawer
         {
@@ -17,7 +17,7 @@ namespace SyraDor.MVVM.Droid.Activities
             {
                 if(_drawer == null)
                 {
-                    _drawer = FindViewById<DrawerLayout>(DrawerLayoutReId);
+                    _drawer = FindViewById<DrawerLayout>(DrawerLayoutResId);
                 }
                 return _drawer;
             }

@@ -13,11 +13,11 @@ namespace SyraDor.MVVM.Droid.Components
 {
     public class ScreenSaverView : RelativeLayout
     {
-        #region Componets
+        #region Components
         private ImageView ImgLogo;
         private Drawable drawableLogo;
         private TextView TxtDescription;
-        private ValueAnimator ColorAnimtation;
+        private ValueAnimator ColorAnimation;
         private Animation AnimationFadeInImage   = null;
         private Animation AnimationFadeOutImage  = null;
         private Animation AnimationFadeInDescription = null;
@@ -57,7 +57,7 @@ namespace SyraDor.MVVM.Droid.Components
             base.OnAttachedToWindow();
             if (AnimationFadeInImage == null)
                 Initialize();
-            else if (ColorAnimtation != null && Visibility == ViewStates.Visible)
+            else if (ColorAnimation != null && Visibility == ViewStates.Visible)
                 ShowAnimation();
         }
 
@@ -99,9 +99,9 @@ namespace SyraDor.MVVM.Droid.Components
             if (drawableLogo != null)
             {
                 //Add Logo To View
-                RelativeLayout.LayoutParams params1 = new RelativeLayout.LayoutParams(dpToPx(300), dpToPx(300));
-                params1.AddRule(Android.Widget.LayoutRules.CenterInParent);
-                ImgLogo = new ImageView(Context) { LayoutParameters = params1, Background = drawableLogo };
+                RelativeLayout.LayoutParams logoParams = new RelativeLayout.LayoutParams(dpToPx(300), dpToPx(300));
+                logoParams.AddRule(Android.Widget.LayoutRules.CenterInParent);
+                ImgLogo = new ImageView(Context) { LayoutParameters = logoParams, Background = drawableLogo };
                 ImgLogo.SetScaleType(ImageView.ScaleType.FitCenter);
                 AddView(ImgLogo);
             }
@@ -109,9 +109,9 @@ namespace SyraDor.MVVM.Droid.Components
             if (Tag != null)
             {
                 //Add Description
-                RelativeLayout.LayoutParams params2 = new RelativeLayout.LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent);
-                params2.AddRule(Android.Widget.LayoutRules.AlignParentBottom);
-                TxtDescription = new TextView(Context) { LayoutParameters = params2, Text = Tag.ToString(), TextSize = 18 };
+                RelativeLayout.LayoutParams descriptionParams = new RelativeLayout.LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent);
+                descriptionParams.AddRule(Android.Widget.LayoutRules.AlignParentBottom);
+                TxtDescription = new TextView(Context) { LayoutParameters = descriptionParams, Text = Tag.ToString(), TextSize = 18 };
                 TxtDescription.SetPadding(30, 30, 30, 30);
                 TxtDescription.Gravity = GravityFlags.Center;
                 TxtDescription.SetTextColor(Color.White);
@@ -151,14 +151,14 @@ namespace SyraDor.MVVM.Droid.Components
 
         private void ShowAnimation()
         {
-            ColorAnimtation?.Cancel();
-            ColorAnimtation = null;
-            ColorAnimtation = ValueAnimator.OfInt(new int[] {1, 2, 3, 4, 5, 6});
-            ColorAnimtation.SetDuration(30000);
-            ColorAnimtation.RepeatMode = ValueAnimatorRepeatMode.Restart;
-            ColorAnimtation.RepeatCount = -1;
-            ColorAnimtation.AddUpdateListener(new UpdateColorListener(this));
-            ColorAnimtation.Start();
+            ColorAnimation?.Cancel();
+            ColorAnimation = null;
+            ColorAnimation = ValueAnimator.OfInt(new int[] {1, 2, 3, 4, 5, 6});
+            ColorAnimation.SetDuration(30000);
+            ColorAnimation.RepeatMode = ValueAnimatorRepeatMode.Restart;
+            ColorAnimation.RepeatCount = -1;
+            ColorAnimation.AddUpdateListener(new UpdateColorListener(this));
+            ColorAnimation.Start();
 
             ImgLogo?.StartAnimation(AnimationFadeInImage);
             TxtDescription?.StartAnimation(AnimationFadeInDescription);
@@ -166,7 +166,7 @@ namespace SyraDor.MVVM.Droid.Components
 
         private void HideAnimation()
         {
-            ColorAnimtation?.Cancel();
+            ColorAnimation?.Cancel();
             TxtDescription?.ClearAnimation();
             ImgLogo?.ClearAnimation();
 

@@ -36,10 +36,10 @@ namespace SyraDor.MVVM.Droid.Fragments
                 _drawerToggle = new MvxActionBarDrawerToggle(Activity, baseActivity.Drawer, _toolbar, Resource.String.drawer_open, Resource.String.drawer_close);
                 baseActivity.Drawer.AddDrawerListener(_drawerToggle);
                 _drawerToggle.DrawerIndicatorEnabled = true;
-                DinamicColorSet.SetColorRecursivelly(_toolbar);
+                DinamicColorSet.SetColorRecursively(_toolbar);
             }
 
-            DinamicColorSet.SetColorRecursivelly((ViewGroup)view);
+            DinamicColorSet.SetColorRecursively((ViewGroup)view);
 
             return view;
         }

@@ -100,8 +100,8 @@ namespace SyraDor.MVVM.Droid.Helpers
         public static Bitmap LoadAndResizeBitmap(byte[] data, int width = 640, int height = 480, bool rotateImage = true, Orientation imageOrientationDefault = Orientation.Normal)
         {
             Console.WriteLine("BitmapHelper: LoadAndResizeBitmap");
-            string path1 = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-            string tempFile = System.IO.Path.Combine(path1, Guid.NewGuid().ToString() + ".jpg");
+            string personalFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+            string tempFile = System.IO.Path.Combine(personalFolder, Guid.NewGuid().ToString() + ".jpg");
             try
             {
                 Bitmap resizedBitmap = null;

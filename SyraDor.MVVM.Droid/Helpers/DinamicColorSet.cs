@@ -66,7 +66,7 @@ namespace SyraDor.MVVM.Droid.Helpers
             return CheckParentForType<T>(view.Parent as View);
         }
 
-        private static void setInputTextLayoutColor(TextInputLayout InputLayout, ColorStateList DefaultColor, ColorStateList FousColor)
+        private static void setInputTextLayoutColor(TextInputLayout InputLayout, ColorStateList DefaultColor, ColorStateList FocusColor)
         {
             try
             {
@@ -75,7 +75,7 @@ namespace SyraDor.MVVM.Droid.Helpers
                 defaultTextColorField.Set(InputLayout, DefaultColor);
                 Java.Lang.Reflect.Field mFocusedTextColorField = Java.Lang.Class.FromType(typeof(TextInputLayout)).GetDeclaredField("mFocusedTextColor");
                 mFocusedTextColorField.Accessible = true;
-                mFocusedTextColorField.Set(InputLayout, FousColor);
+                mFocusedTextColorField.Set(InputLayout, FocusColor);
                 Java.Lang.Reflect.Method updateLabelState = Java.Lang.Class.FromType(typeof(TextInputLayout)).GetDeclaredMethods().ToList().Where(c => c.Name.ToLower().Contains("label")).First();
                 updateLabelState.Accessible = true;
                 updateLabelState.Invoke(InputLayout, true);
@@ -114,7 +114,7 @@ namespace SyraDor.MVVM.Droid.Helpers
             return Pattern;
         }
 
-        public static void SetColorRecursivelly(ViewGroup Parent)
+        public static void SetColorRecursively(ViewGroup Parent)
         {
             try
             {

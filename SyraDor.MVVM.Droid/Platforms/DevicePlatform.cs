@@ -72,24 +72,24 @@ namespace SyraDor.MVVM.Droid.Platforms
             }
 
             Android.Content.Intent intent = new Android.Content.Intent(Android.Content.Intent.ActionView);
-            Android.Net.Uri apkURI = Android.Net.Uri.FromFile(file);
+            Android.Net.Uri fileUri = Android.Net.Uri.FromFile(file);
 
-            var next = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
+            var context = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
             if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.N)
             {
-                apkURI = Android.Support.V4.Content.FileProvider.GetUriForFile(next, next.PackageName + ".fileprovider", file);
-                intent.SetDataAndType(apkURI, mimeType);
+                fileUri = Android.Support.V4.Content.FileProvider.GetUriForFile(context, context.PackageName + ".fileprovider", file);
+                intent.SetDataAndType(fileUri, mimeType);
                 intent.SetFlags(Android.Content.ActivityFlags.GrantReadUriPermission);
                 intent.AddFlags(Android.Content.ActivityFlags.NoHistory);
             }
             else
             {
-                intent.SetDataAndType(apkURI, mimeType);
+                intent.SetDataAndType(fileUri, mimeType);
                 intent.SetFlags(Android.Content.ActivityFlags.NewTask | Android.Content.ActivityFlags.NewDocument);
             }
 
             var chooser = Android.Content.Intent.CreateChooser(intent, "Open file with: ");
-            next.StartActivity(chooser);
+            context.StartActivity(chooser);
         }
 
         readonly string EULA_PREFIX = "appeula";

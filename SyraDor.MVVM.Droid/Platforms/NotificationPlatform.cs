@@ -116,18 +116,18 @@ namespace SyraDor.MVVM.Droid.Platforms
             }
 
             Android.Content.Intent intent = new Android.Content.Intent(Android.Content.Intent.ActionView);
-            Android.Net.Uri apkURI = Android.Net.Uri.FromFile(file);
+            Android.Net.Uri fileUri = Android.Net.Uri.FromFile(file);
 
             if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.N)
             {
-                apkURI = Android.Support.V4.Content.FileProvider.GetUriForFile(context, context.PackageName + ".fileprovider", file);
-                intent.SetDataAndType(apkURI, mimeType);
+                fileUri = Android.Support.V4.Content.FileProvider.GetUriForFile(context, context.PackageName + ".fileprovider", file);
+                intent.SetDataAndType(fileUri, mimeType);
                 intent.SetFlags(Android.Content.ActivityFlags.GrantReadUriPermission);
                 intent.AddFlags(Android.Content.ActivityFlags.NoHistory);
             }
             else
             {
-                intent.SetDataAndType(apkURI, mimeType);
+                intent.SetDataAndType(fileUri, mimeType);
                 intent.SetFlags(Android.Content.ActivityFlags.NewTask | Android.Content.ActivityFlags.NewDocument);
             }
 
