@@ -175,7 +175,7 @@ namespace SyraDor.MVVM.Droid.Components
         private int dpToPx(int dp)
         {
             float density = Context?.Resources?.DisplayMetrics?.Density ?? 1;
-            return Java.Lang.Math.Round((float)dp * density);
+            return Java.Lang.Math.Round(dp * density);
         }
         #endregion
     }

@@ -131,8 +131,7 @@ namespace SyraDor.MVVM.Droid.Platforms
                 intent.SetFlags(Android.Content.ActivityFlags.NewTask | Android.Content.ActivityFlags.NewDocument);
             }
 
-            Android.Content.Intent intentNew = Android.Content.Intent.CreateChooser(intent, "Open file with: ");
-            return intentNew;
+            return Android.Content.Intent.CreateChooser(intent, "Open file with: ");
 
         }
     }
