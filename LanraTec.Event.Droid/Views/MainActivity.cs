@@ -27,14 +27,10 @@ using Android.Content;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using MvvmCross;
-using AndroidGraphicsColor = Android.Graphics.Color;
-using AndroidGraphicsPorterDuff = Android.Graphics.PorterDuff;
-using AndroidContentResourcesColorStateList = Android.Content.Res.ColorStateList;
-using AndroidAnimationAnimatorListener = Android.Animation.Animator.IAnimatorListener;
-using MainResources = LanraTec.Event.Droid.Resource;
-using AndroidViewView = Android.Views.View;
-using AndroidViewViewStates = Android.Views.ViewStates;
-using AndroidOSSystemClock = Android.OS.SystemClock;
+using Color = Android.Graphics.Color;
+using PorterDuff = Android.Graphics.PorterDuff;
+using ColorStateList = Android.Content.Res.ColorStateList;
+using IAnimatorListener = Android.Animation.Animator.IAnimatorListener;
 
 namespace LanraTec.Event.Droid.Views
 {
@@ -55,18 +51,18 @@ namespace LanraTec.Event.Droid.Views
         
         int[] colorsHalfGoal = new int[]
         {
-            AndroidGraphicsColor.Argb(255, 255, 187, 85),
-            AndroidGraphicsColor.Argb(255, 255, 187, 85),
-            AndroidGraphicsColor.Argb(255, 255, 187, 85),
-            AndroidGraphicsColor.Argb(255, 255, 187, 85),
+            Color.Argb(255, 255, 187, 85),
+            Color.Argb(255, 255, 187, 85),
+            Color.Argb(255, 255, 187, 85),
+            Color.Argb(255, 255, 187, 85),
         };
 
         int[] colorsGoal = new int[]
         {
-            AndroidGraphicsColor.Argb(255, 122, 247, 28),
-            AndroidGraphicsColor.Argb(255, 122, 247, 28),
-            AndroidGraphicsColor.Argb(255, 122, 247, 28),
-            AndroidGraphicsColor.Argb(255, 122, 247, 28),
+            Color.Argb(255, 122, 247, 28),
+            Color.Argb(255, 122, 247, 28),
+            Color.Argb(255, 122, 247, 28),
+            Color.Argb(255, 122, 247, 28),
         };
 
         View fabBGLayout;
@@ -97,7 +93,7 @@ namespace LanraTec.Event.Droid.Views
             }
         }
 
-        void ACTCreateNotificationChannel()
+        void ScheduleSyncReminder()
         {
             var alarmIntent = new Intent(this, typeof(LocalNotificationReceiver));
             var pendingIntent = PendingIntent.GetBroadcast(this, 0, alarmIntent, PendingIntentFlags.NoCreate);            
@@ -105,7 +101,7 @@ namespace LanraTec.Event.Droid.Views
             if (pendingIntent == null)
             {
                 var interval = (long)TimeSpan.FromHours(2).TotalMilliseconds;
-                var nextRun = AndroidOSSystemClock.ElapsedRealtime();
+                var nextRun = SystemClock.ElapsedRealtime();
 
                 pendingIntent = PendingIntent.GetBroadcast(this, 0, alarmIntent, PendingIntentFlags.UpdateCurrent);
                 AlarmManager alarmManager = (AlarmManager)GetSystemService(Context.AlarmService);
@@ -131,7 +127,7 @@ namespace LanraTec.Event.Droid.Views
         {
             base.OnCreate(savedInstanceState);
 
-            ACTCreateNotificationChannel();
+            ScheduleSyncReminder();
 
             toolbar = FindViewById<Android.Support.V7.Widget.Toolbar>(Resource.Id.toolbar);
             toolbar.Title = " ";
@@ -205,9 +201,9 @@ namespace LanraTec.Event.Droid.Views
                 if (e.PropertyName == nameof(this.ViewModel.DeviceConnected))
                 {
                     if (this.ViewModel.DeviceConnected)
-                        pulseImage.SetColorFilter(AndroidGraphicsColor.GreenYellow, AndroidGraphicsPorterDuff.Mode.SrcIn);
+                        pulseImage.SetColorFilter(Color.GreenYellow, PorterDuff.Mode.SrcIn);
                     else
-                        pulseImage.SetColorFilter(AndroidGraphicsColor.Argb(255, 255, 255, 255), AndroidGraphicsPorterDuff.Mode.SrcIn);
+                        pulseImage.SetColorFilter(Color.Argb(255, 255, 255, 255), PorterDuff.Mode.SrcIn);
                 }
             };
 
@@ -233,7 +229,7 @@ namespace LanraTec.Event.Droid.Views
 
         void ShowHalfStepsGoalAchievement()
         {
-            var colorStateList = new AndroidContentResourcesColorStateList(states, colorsHalfGoal);
+            var colorStateList = new ColorStateList(states, colorsHalfGoal);
             animationCardView.BackgroundTintList = colorStateList;
             animationView.SetAnimation("walking.json");
             animationView.PlayAnimation();
@@ -241,7 +237,7 @@ namespace LanraTec.Event.Droid.Views
 
         void ShowStepsGoalAchievement()
         {
-            var colorStateList = new AndroidContentResourcesColorStateList(states, colorsGoal);
+            var colorStateList = new ColorStateList(states, colorsGoal);
             animationCardView.BackgroundTintList = colorStateList;
             animationView.SetAnimation("fireworks.json");
             animationView.PlayAnimation();
@@ -250,12 +246,12 @@ namespace LanraTec.Event.Droid.Views
         void ShowFABMenu()
         {
             isFabOpened = true;
-            fabLayout1.Visibility = AndroidViewViewStates.Visible;
+            fabLayout1.Visibility = ViewStates.Visible;
 
             if (GlobalConfiguration.Device?.IsPaired == true)
-                fabLayout2.Visibility = AndroidViewViewStates.Visible;
+                fabLayout2.Visibility = ViewStates.Visible;
 
-            fabBGLayout.Visibility = AndroidViewViewStates.Visible;
+            fabBGLayout.Visibility = ViewStates.Visible;
             fab.Animate().RotationBy(180);
             fabLayout1.Animate().TranslationY(Resources.GetDimension(Resource.Dimension.standard_collapse));
 
@@ -266,7 +262,7 @@ namespace LanraTec.Event.Droid.Views
         void CloseFABMenu()
         {
             isFabOpened = false;
-            fabBGLayout.Visibility = AndroidViewViewStates.Gone;
+            fabBGLayout.Visibility = ViewStates.Gone;
             fab.Animate().RotationBy(-180);
 
             if (GlobalConfiguration.Device?.IsPaired == true)
@@ -280,7 +276,7 @@ namespace LanraTec.Event.Droid.Views
             }
         }
 
-        internal class MyAnimationListener : Java.Lang.Object, AndroidAnimationAnimatorListener
+        internal class MyAnimationListener : Java.Lang.Object, IAnimatorListener
         {
             MainActivity owner;
             public MyAnimationListener(MainActivity owner)
@@ -294,8 +290,8 @@ namespace LanraTec.Event.Droid.Views
             {
                 if (!owner.isFabOpened)
                 {
-                    owner.fabLayout1.Visibility = AndroidViewViewStates.Gone;
-                    owner.fabLayout2.Visibility = AndroidViewViewStates.Gone;
+                    owner.fabLayout1.Visibility = ViewStates.Gone;
+                    owner.fabLayout2.Visibility = ViewStates.Gone;
                 }
             }
 
