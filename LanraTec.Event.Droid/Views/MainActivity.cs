@@ -431,7 +431,6 @@ namespace LanraTec.Event.Droid.Views
         {
             try
             {
-                var dialogs = Mvx.IoCProvider.Resolve<IUserDialogs>();
                 Alert(this, "Permissões", "Para poder utilizar as funcionalidades relativas a integração com o pedomêtro são necessárias as permissões de BLUETOOTH e ARMAZENAMENTO do dispositivo! Caso as permissões sejam negadas, só será possível realizar medições manuais.", () =>
                 {
                     if (RequestPermissionsCount >= 2)

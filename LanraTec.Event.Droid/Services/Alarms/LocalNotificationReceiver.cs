@@ -4,6 +4,7 @@ using Plugin.CurrentActivity;
 using Plugin.LocalNotifications;
 using LanraTec.Event.Droid.Views;
 using Android.Support.V4.App;
+using LanraTec.Core.Configurations;
 
 namespace LanraTec.Event.Droid.Services.Alarms
 {
@@ -22,7 +23,7 @@ namespace LanraTec.Event.Droid.Services.Alarms
             var pendingIntent = PendingIntent.GetActivity(context, NotificationIntentCode, notificationIntent,
                 PendingIntentFlags.UpdateCurrent);
 
-            NotificationCompat.Builder builder = new NotificationCompat.Builder(context, "LanraTec")
+            NotificationCompat.Builder builder = new NotificationCompat.Builder(context, GlobalConfiguration.NotificationChannelId)
                 .SetContentIntent(pendingIntent)
                 .SetContentTitle("Sincronizar")
                 .SetContentText("Por favor, sincronize os dados do seu pedômetro!")

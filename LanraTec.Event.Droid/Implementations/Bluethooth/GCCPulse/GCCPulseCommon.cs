@@ -8,9 +8,8 @@ namespace LanraTec.Event.Droid.Implementations.Bluethooth.GCCPulse
     {
         public bool FilterDevicebyIdentifier(string Identifier, object device)
         {
-            if (device is BluetoothDevice)
+            if (device is BluetoothDevice pulseDevice)
             {
-                var pulseDevice = device as BluetoothDevice;
                 return pulseDevice.Address.Equals(Identifier);
             }
             return false;
@@ -18,9 +17,8 @@ namespace LanraTec.Event.Droid.Implementations.Bluethooth.GCCPulse
 
         public string GetDeviceIdentifier(object device)
         {
-            if (device is BluetoothDevice)
+            if (device is BluetoothDevice pulseDevice)
             {
-                var pulseDevice = device as BluetoothDevice;
                 return pulseDevice.Address;
             }
             return null;
